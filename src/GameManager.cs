@@ -311,6 +311,7 @@ public class GameManager : MonoBehaviour
                 if (recordingMode) {
                     startRecording();
                 } else {
+                    AudioManager.instance.musicSource.pitch = 1f;
                     AudioManager.instance.musicSource.Play();
                 }
             }
