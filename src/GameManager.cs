@@ -127,6 +127,7 @@ public class GameManager : MonoBehaviour
         if (script == null) {
             return;
         }
+        System.IO.File.WriteAllText(filename, string.Join(", ", script.Select(entry => "\"" + entry + "\"")));
     }
 
     public void OnPlayerAction(string action) {
