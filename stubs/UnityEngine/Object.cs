@@ -107,7 +107,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        internal static IEnumerable<GameObject> Active() => SceneManager.objects.Where(o => o.activeInHierarchy).ToList();
+        internal static IEnumerable<GameObject> Active() => SceneManager.objects.Where(o => o.activeInHierarchy);
 
         public static GameObject Find(string name) => Active().FirstOrDefault(o => o.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Active().FirstOrDefault(o => o.tag == tag);
