@@ -37,6 +37,7 @@ public class ConsoleScript : MonoBehaviour
 				// The line being typed was removed, so typing restarts at the start of the line
 				// that moved into its slot.
 				curLinePos = 0;
+				lastTime = Time.time;
 			}
 			else
 			{
@@ -51,6 +52,7 @@ public class ConsoleScript : MonoBehaviour
 		currentLine = 0;
 		curLinePos = 0;
 		lineStack.Clear();
+		currentText = "";
 	}
 	
 	public bool Done()
@@ -60,7 +62,7 @@ public class ConsoleScript : MonoBehaviour
 			return true;
 		}
 		// Done is true once every queued line has been fully revealed.
-		return curLinePos >= lineStack[currentLine].Length;
+		return currentLine == lineStack.Count - 1 && curLinePos >= lineStack[currentLine].Length;
     }
 
 	void Update()

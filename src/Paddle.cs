@@ -43,7 +43,7 @@ public class Paddle : MonoBehaviour
             if (currentEnemy == null)
             {
                 // Play the hit animation
-                if (animator.GetCurrentAnimatorStateInfo(0).fullPathHash != Animator.StringToHash("PaddleHit"))
+                if (animator.GetCurrentAnimatorStateInfo(0).shortNameHash != Animator.StringToHash("PaddleHit"))
                 {
                     animator.Play ("PaddleHit");
                 }

@@ -37,7 +37,7 @@ public class GameTests
     static AudioSource Music => AudioManager.instance.musicSource;
     static long Beat => AudioManager.instance.ApproximateTimeToBeat();
     static GameObject[] Bits => GameObject.FindGameObjectsWithTag("Enemy");
-    static bool InState(Animator animator, string state) => animator.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash(state);
+    static bool InState(Animator animator, string state) => animator.GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash(state);
 
     static void StartMenu(bool record = false, bool noWin = false)
     {
@@ -172,6 +172,29 @@ public class GameTests
         Run(200f, () => GameObject.Find("Player") != null);
         Assert.NotNull(GameObject.Find("Player"));
         Assert.InRange(Time.time - start, 40f, 120f);
+    }
+
+    [Fact]
+    public void The_console_is_done_only_once_every_queued_line_is_typed_and_a_clear_empties_the_screen()
+    {
+        UnityEngine.SceneManagement.SceneManager.Register("Console", () =>
+        {
+            var screen = new GameObject("Console");
+            screen.AddComponent<ConsoleScript>().textObject = screen.AddComponent<TextMesh>();
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Console");
+        Application.Frame(Step);
+        var console = Get<ConsoleScript>("Console");
+        console.AddLineOfText("ab");
+        Run(1f, console.Done);
+        console.AddLineOfText("cd");
+        Assert.False(console.Done());
+        Run(1f, console.Done);
+        Assert.StartsWith("ab\ncd", console.textObject.text);
+
+        console.Clear();
+        Application.Frame(Step);
+        Assert.DoesNotContain("ab", console.textObject.text);
     }
 
     [Fact]

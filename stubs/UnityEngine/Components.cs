@@ -61,13 +61,13 @@ namespace UnityEngine
 
         public void Play(string stateName) => state = StringToHash(stateName);
         public void SetTrigger(string name) => state = StringToHash(name);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { fullPathHash = state };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = state };
         public static int StringToHash(string name) => name.GetHashCode();
     }
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash;
+        public int shortNameHash;
     }
 
     public class SpriteRenderer : Component
