@@ -61,22 +61,22 @@ public class Player : MonoBehaviour
         rendererNorth.color = GameManager.instance.colorNorth;
         paddleNorth.GetComponent<SpriteRenderer>().color = rendererNorth.color;
         paddleScriptNorth = paddleNorth.GetComponent<Paddle>();
-        paddleScriptNorth.paddleType = 0;
+        paddleScriptNorth.paddleType = GameManager.NORTH;
 
         rendererEast.color = GameManager.instance.colorEast;
         paddleEast.GetComponent<SpriteRenderer>().color = rendererEast.color;
         paddleScriptEast = paddleEast.GetComponent<Paddle>();
-        paddleScriptEast.paddleType = 2;
+        paddleScriptEast.paddleType = GameManager.EAST;
 
         rendererSouth.color = GameManager.instance.colorSouth;
         paddleSouth.GetComponent<SpriteRenderer>().color = rendererSouth.color;
         paddleScriptSouth = paddleSouth.GetComponent<Paddle>();
-        paddleScriptSouth.paddleType = 1;
+        paddleScriptSouth.paddleType = GameManager.SOUTH;
 
         rendererWest.color = GameManager.instance.colorWest;
         paddleWest.GetComponent<SpriteRenderer>().color = rendererWest.color;
         paddleScriptWest = paddleWest.GetComponent<Paddle>();
-        paddleScriptWest.paddleType = 4;
+        paddleScriptWest.paddleType = GameManager.WEST;
     }
 
     void Update()
