@@ -68,11 +68,11 @@ public class ConsoleScript : MonoBehaviour
 	void Update()
 	{
 		float timeNow = Time.time;
-		float mspc = 1.0f / charsPerSecond;
-		float mspb = 1.0f / cursorBlinkSpeed;
+		float secondsPerChar = 1.0f / charsPerSecond;
+		float secondsPerBlink = 1.0f / cursorBlinkSpeed;
 		
 		// Characters due since the current line started, e.g. 0.35 s at 10 chars/s gives 3.
-		int charpos = (int)((timeNow-lastTime) / mspc);
+		int charpos = (int)((timeNow-lastTime) / secondsPerChar);
         if (charpos > curLinePos)
         {
             if (lineStack.Count > currentLine)
@@ -104,9 +104,9 @@ public class ConsoleScript : MonoBehaviour
 			}
 		}
 
-		float temp = timeNow - lastBlink;
+		float timeSinceBlink = timeNow - lastBlink;
         // Cursor shows for the first half of each blink period, e.g. 0.05 s of 0.1 s at speed 10.
-        if (temp <= 0.5 * mspb)
+        if (timeSinceBlink <= 0.5 * secondsPerBlink)
         {
             textObject.text = currentText + "_";
         }
@@ -114,7 +114,7 @@ public class ConsoleScript : MonoBehaviour
         {
             textObject.text = currentText;
 
-            if (temp >= mspb)
+            if (timeSinceBlink >= secondsPerBlink)
             {
                 lastBlink = timeNow;
             }

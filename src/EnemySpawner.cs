@@ -40,11 +40,11 @@ public class EnemySpawner : MonoBehaviour {
 			minSqrDist = (transform.position - player.paddleWest.transform.position).sqrMagnitude;
 			targetPaddle = player.paddleWest.transform;
 		}
-		// Seconds per beat despite the name, e.g. 60/140 = 0.43 s.
-		float msPerBeat = 60.0f / AudioManager.instance.BPM;
+		// At 140 BPM this is 60/140 = 0.43 s.
+		float secondsPerBeat = 60.0f / AudioManager.instance.BPM;
 		minSqrDist = Mathf.Sqrt(minSqrDist);
 		// Distance 6 at 140 BPM over 2 beats gives 6 / 0.857 = 7 units per second.
-		enemySpeedMagnitude = minSqrDist / (msPerBeat * distanceInBeats);
+		enemySpeedMagnitude = minSqrDist / (secondsPerBeat * distanceInBeats);
     }
 
     public void SpawnEnemy(float speedMultiplier = 1.0f)
